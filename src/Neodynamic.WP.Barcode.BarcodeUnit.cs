@@ -1,0 +1,9 @@
+namespace Neodynamic.WP.Barcode
+{
+    internal enum BarcodeUnit
+    {
+        Inch,
+        Millimeter,
+        Centimeter
+    }
+}

@@ -1,0 +1,9 @@
+namespace Neodynamic.WP.Barcode
+{
+    internal enum BearerBarStyle
+    {
+        None,
+        TopAndBottom,
+        Frame
+    }
+}

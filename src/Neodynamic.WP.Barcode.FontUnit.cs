@@ -1,0 +1,8 @@
+namespace Neodynamic.WP.Barcode
+{
+    internal enum FontUnit
+    {
+        Pixel,
+        Point
+    }
+}
