@@ -352,7 +352,7 @@ internal sealed class BarcodeRenderer
                     if (guardBarOffset < 0)
                         guardBarOffset = 0;
 
-                    textTop = _barcodeGraphics.Margin.Top + _barcodeGraphics.Margin.Bottom;
+                    textTop = ToPixels(_barcodeGraphics.Margin.Top + _barcodeGraphics.Margin.Bottom);
                     textTop += barRect.Height - guardBarOffset;
 
                     if (_firstDigitCanvas != null)
