@@ -403,7 +403,7 @@ internal sealed class BarcodeRenderer
                     }
                     else
                     {
-                        textLeft = ToPixels(_barcodeGraphics.Margin.Left) + _barcodeGraphics.BarsLayout.RightGroupStart -
+                        textLeft = ToPixels(_barcodeGraphics.Margin.Left) + _barcodeGraphics.BarsLayout.RightGroupStart + barWidthPixels -
                             (_barcodeGraphics.BarsLayout.RightGroupEnd - _barcodeGraphics.BarsLayout.RightGroupStart - barWidthPixels * 2 - _belowCanvasRight.ActualWidth) / 2;
                     }
 
