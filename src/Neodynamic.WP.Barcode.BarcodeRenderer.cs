@@ -892,8 +892,8 @@ internal sealed class BarcodeRenderer
             // overlap.
             double spacePerTotalChars = canvasWidth - totalWidth;
 
-            // A one-character line gets half the spare width. It is put before the glyph at 783,
-            // which centres it.
+            // A one-character line gets half the spare width. It is put before the glyph when the
+            // lines are placed below, which centres it.
             if (aboveDistributedText[i].Length > 1)
                 spaceSize[i] = spacePerTotalChars / (aboveDistributedText[i].Length - 1);
             else
