@@ -250,29 +250,29 @@ internal sealed class BarcodeRenderer
                 }
             }
 
-            // Size.Empty is kept when there is no text. GetSy and GetSy2 check IsEmpty, so a
-            // missing text canvas adds no height.
-            Size aboveBelowSize = Size.Empty;
+            // Size.Empty is kept when there is no text. GetHeightAboveBars and GetHeightBelowBars
+            // check IsEmpty, so a missing text canvas adds no height.
+            Size humanReadableSize = Size.Empty;
 
             if (_humanReadableCanvas != null)
-                aboveBelowSize = new Size(_humanReadableCanvas.ActualWidth, _humanReadableCanvas.ActualHeight);
+                humanReadableSize = new Size(_humanReadableCanvas.ActualWidth, _humanReadableCanvas.ActualHeight);
 
-            Size inBetweenSize = Size.Empty;
+            Size codeTextSize = Size.Empty;
 
             // In the split layout only the left digit group's height stands for the text band. All
             // the split canvases use the same font, so their heights match.
             if (_belowCanvas != null)
-                inBetweenSize = new Size(_belowCanvas.ActualWidth, _belowCanvas.ActualHeight);
+                codeTextSize = new Size(_belowCanvas.ActualWidth, _belowCanvas.ActualHeight);
             else if (_belowCanvasLeft != null)
-                inBetweenSize = new Size(_belowCanvasLeft.ActualWidth, _belowCanvasLeft.ActualHeight);
+                codeTextSize = new Size(_belowCanvasLeft.ActualWidth, _belowCanvasLeft.ActualHeight);
 
             // The final size is the bar bounds plus all four margins, plus the text band above and
             // the text band below.
-            Size finalSize = GetFinalSize(new Size(barRect.Width, barRect.Height), aboveBelowSize, inBetweenSize, _barcodeGraphics.Margin);
+            Size finalSize = GetFinalSize(new Size(barRect.Width, barRect.Height), humanReadableSize, codeTextSize, _barcodeGraphics.Margin);
 
             double barTop = ToPixels(_barcodeGraphics.Margin.Top);
             // The bars move down by the height of whatever text sits above them.
-            barTop += GetSy(aboveBelowSize, inBetweenSize);
+            barTop += GetHeightAboveBars(humanReadableSize, codeTextSize);
             Point barOffset = new Point(ToPixels(_barcodeGraphics.Margin.Left), barTop);
 
             barcodePath.SetValue(Canvas.LeftProperty, barOffset.X);
@@ -342,7 +342,7 @@ internal sealed class BarcodeRenderer
                     {
                         // Split digits under the bars move down by the same band that pushed the
                         // bars down.
-                        innerOffsetSize = GetSy(aboveBelowSize, inBetweenSize);
+                        innerOffsetSize = GetHeightAboveBars(humanReadableSize, codeTextSize);
                     }
 
                     // Guard bars reach below the data bars by GuardBarHeight minus BarHeight. The
@@ -434,7 +434,7 @@ internal sealed class BarcodeRenderer
                     {
                         if (IsHumanReadableTextAbove())
                         {
-                            innerOffsetSize += GetSy(aboveBelowSize, inBetweenSize);
+                            innerOffsetSize += GetHeightAboveBars(humanReadableSize, codeTextSize);
                         }
 
                         // Code text below the bars starts after the top and bottom margins and the
@@ -443,8 +443,8 @@ internal sealed class BarcodeRenderer
                     }
                     else
                     {
-                        // Code text above the bars starts at the canvas top, where GetSy already
-                        // reserved its height.
+                        // Code text above the bars starts at the canvas top, where
+                        // GetHeightAboveBars already reserved its height.
                         _belowCanvas.SetValue(Canvas.TopProperty, (double)0);
                     }
 
@@ -475,7 +475,7 @@ internal sealed class BarcodeRenderer
 
                 if (IsHumanReadableTextAbove())
                 {
-                    textTop += GetSy(aboveBelowSize, inBetweenSize);
+                    textTop += GetHeightAboveBars(humanReadableSize, codeTextSize);
                 }
 
                 _addOnCanvas.SetValue(Canvas.LeftProperty, textLeft);
@@ -525,7 +525,7 @@ internal sealed class BarcodeRenderer
                     // band is added to its offset.
                     if (IsCodeAbove())
                     {
-                        innerOffsetSize += GetSy(aboveBelowSize, inBetweenSize);
+                        innerOffsetSize += GetHeightAboveBars(humanReadableSize, codeTextSize);
                     }
 
                     // The readable text sits under the bars and both margins, the same way as code
@@ -947,7 +947,7 @@ internal sealed class BarcodeRenderer
     /// The width is the bars plus the left and right margins. The height also adds the larger of
     /// the above bands and the larger of the below bands.
     /// </summary>
-    private Size GetFinalSize(Size barCodeSize, Size aboveBelowSize, Size inBetweenTextSize, Thickness margin)
+    private Size GetFinalSize(Size barCodeSize, Size humanReadableSize, Size codeTextSize, Thickness margin)
     {
         double width = barCodeSize.Width;
         double height = barCodeSize.Height;
@@ -956,8 +956,8 @@ internal sealed class BarcodeRenderer
         width += ToPixels(margin.Left + margin.Right);
         height += ToPixels(margin.Top + margin.Bottom);
 
-        height += GetSy(aboveBelowSize, inBetweenTextSize);
-        height += GetSy2(aboveBelowSize, inBetweenTextSize);
+        height += GetHeightAboveBars(humanReadableSize, codeTextSize);
+        height += GetHeightBelowBars(humanReadableSize, codeTextSize);
 
         return new Size(width, height);
     }
@@ -966,15 +966,15 @@ internal sealed class BarcodeRenderer
     /// This returns the height reserved above the bars: the larger of the readable text above and
     /// the code text above.
     /// </summary>
-    private double GetSy(Size aboveBelowSize, Size inBetweenTextSize)
+    private double GetHeightAboveBars(Size humanReadableSize, Size codeTextSize)
     {
-        double hy = 0d;
-        double hy2 = 0d;
+        double humanReadableHeight = 0d;
+        double codeTextHeight = 0d;
 
-        if (IsHumanReadableTextAbove() && !aboveBelowSize.IsEmpty)
-            hy = aboveBelowSize.Height;
+        if (IsHumanReadableTextAbove() && !humanReadableSize.IsEmpty)
+            humanReadableHeight = humanReadableSize.Height;
 
-        if (IsCodeAbove() && !inBetweenTextSize.IsEmpty)
+        if (IsCodeAbove() && !codeTextSize.IsEmpty)
         {
             // Under this check, symbologies whose names end in one of the resource suffixes, or
             // GS1DataMatrix, always reserve the code band. Others reserve it only when Text is
@@ -987,34 +987,34 @@ internal sealed class BarcodeRenderer
                     symStr.EndsWith(StringResources.GetString(1957949209)) ||
                         _barcodeGraphics.Symbology == Symbology.GS1DataMatrix)
                 {
-                    hy2 = inBetweenTextSize.Height;
+                    codeTextHeight = codeTextSize.Height;
                 }
                 else if (_barcodeGraphics.Text != null && _barcodeGraphics.Text.Length > 0)
                 {
-                    hy2 = inBetweenTextSize.Height;
+                    codeTextHeight = codeTextSize.Height;
                 }
             }
             else
             {
-                hy2 = inBetweenTextSize.Height;
+                codeTextHeight = codeTextSize.Height;
             }
         }
 
-        return Math.Max(hy, hy2);
+        return Math.Max(humanReadableHeight, codeTextHeight);
     }
 
     /// <summary>
-    /// This mirrors GetSy for the bands below the bars.
+    /// This mirrors GetHeightAboveBars for the bands below the bars.
     /// </summary>
-    private double GetSy2(Size aboveBelowSize, Size inBetweenTextSize)
+    private double GetHeightBelowBars(Size humanReadableSize, Size codeTextSize)
     {
-        double hy = 0d;
-        double hy2 = 0d;
+        double humanReadableHeight = 0d;
+        double codeTextHeight = 0d;
 
-        if (IsHumanReadableTextBelow() && !aboveBelowSize.IsEmpty)
-            hy = aboveBelowSize.Height;
+        if (IsHumanReadableTextBelow() && !humanReadableSize.IsEmpty)
+            humanReadableHeight = humanReadableSize.Height;
 
-        if (IsCodeBelow() && !inBetweenTextSize.IsEmpty)
+        if (IsCodeBelow() && !codeTextSize.IsEmpty)
         {
             if (_barcodeGraphics.IsUsingNET())
             {
@@ -1024,20 +1024,20 @@ internal sealed class BarcodeRenderer
                     symStr.EndsWith(StringResources.GetString(1957949209)) ||
                         _barcodeGraphics.Symbology == Symbology.GS1DataMatrix)
                 {
-                    hy2 = inBetweenTextSize.Height;
+                    codeTextHeight = codeTextSize.Height;
                 }
                 else if (_barcodeGraphics.Text != null && _barcodeGraphics.Text.Length > 0)
                 {
-                    hy2 = inBetweenTextSize.Height;
+                    codeTextHeight = codeTextSize.Height;
                 }
             }
             else
             {
-                hy2 = inBetweenTextSize.Height;
+                codeTextHeight = codeTextSize.Height;
             }
         }
 
-        return Math.Max(hy, hy2);
+        return Math.Max(humanReadableHeight, codeTextHeight);
     }
 
     /// <summary>
