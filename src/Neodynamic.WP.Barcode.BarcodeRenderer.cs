@@ -857,47 +857,47 @@ internal sealed class BarcodeRenderer
 
         // The text is split into lines on a resource separator or a newline. Each line is spread
         // out on its own.
-        string[] aboveDistributedText = text.Split(new string[] { StringResources.GetString(1957949395), Environment.NewLine }, StringSplitOptions.None);
+        string[] lines = text.Split(new string[] { StringResources.GetString(1957949395), Environment.NewLine }, StringSplitOptions.None);
         double totalWidth = 0;
 
-        int longestString = 0;
-        for (int i = 0; i < aboveDistributedText.Length; ++i)
+        int longestLineLength = 0;
+        for (int i = 0; i < lines.Length; ++i)
         {
-            longestString = Math.Max(longestString, aboveDistributedText[i].Length);
+            longestLineLength = Math.Max(longestLineLength, lines[i].Length);
         }
 
-        string[,] t = new string[aboveDistributedText.Length, longestString];
-        Size[,] s = new Size[aboveDistributedText.Length, longestString];
-        TextBlock[,] tb = new TextBlock[aboveDistributedText.Length, longestString];
-        double[] spaceSize = new double[aboveDistributedText.Length];
+        string[,] t = new string[lines.Length, longestLineLength];
+        Size[,] sizes = new Size[lines.Length, longestLineLength];
+        TextBlock[,] textBlocks = new TextBlock[lines.Length, longestLineLength];
+        double[] spaceSize = new double[lines.Length];
 
-        for (int i = 0; i < aboveDistributedText.Length; i++)
+        for (int i = 0; i < lines.Length; i++)
         {
-            List<TextBlock> distributedTextBlock = GetDistributedTextBlock(aboveDistributedText[i], fontColor, fontUnit, fontSize, fontFamily,
+            List<TextBlock> distributedTextBlock = GetDistributedTextBlock(lines[i], fontColor, fontUnit, fontSize, fontFamily,
                 fontStyle, fontWeight, fontStretch);
 
             for (int j = 0; j < distributedTextBlock.Count; j++)
             {
-                string letter = aboveDistributedText[i].Substring(j, 1);
+                string letter = lines[i].Substring(j, 1);
                 Size thisSize = new Size(distributedTextBlock[j].ActualWidth, distributedTextBlock[j].ActualHeight);
                 totalWidth += thisSize.Width;
                 t[i, j] = letter;
-                s[i, j] = thisSize;
-                tb[i, j] = distributedTextBlock[j];
+                sizes[i, j] = thisSize;
+                textBlocks[i, j] = distributedTextBlock[j];
             }
 
             // The spare width on each line is shared out between characters. For example, a width
             // of 100 with five glyphs of 10 each leaves 50 spare, so each of the 4 gaps is 12.5.
             // If the glyphs are wider than the canvas, the gap goes negative and the glyphs
             // overlap.
-            double spacePerTotalChars = canvasWidth - totalWidth;
+            double spareWidth = canvasWidth - totalWidth;
 
             // A one-character line gets half the spare width. It is put before the glyph when the
             // lines are placed below, which centres it.
-            if (aboveDistributedText[i].Length > 1)
-                spaceSize[i] = spacePerTotalChars / (aboveDistributedText[i].Length - 1);
+            if (lines[i].Length > 1)
+                spaceSize[i] = spareWidth / (lines[i].Length - 1);
             else
-                spaceSize[i] = spacePerTotalChars / 2;
+                spaceSize[i] = spareWidth / 2;
 
             // The width sum is reset here because it is kept per line, not across lines.
             totalWidth = 0;
@@ -908,16 +908,16 @@ internal sealed class BarcodeRenderer
 
         // The row height comes from measuring one fixed sample string, so every line gets the same
         // height whatever its characters.
-        double columnHeight = GetTextBlock(StringResources.GetString(1957949387), fontColor, fontUnit, fontSize, fontFamily,
+        double lineHeight = GetTextBlock(StringResources.GetString(1957949387), fontColor, fontUnit, fontSize, fontFamily,
             fontStyle, fontWeight, fontStretch).ActualHeight;
 
-        Canvas aboveZCanvas = new Canvas();
-        aboveZCanvas.Width = canvasWidth;
-        aboveZCanvas.Height = aboveDistributedText.Length * columnHeight;
+        Canvas textCanvas = new Canvas();
+        textCanvas.Width = canvasWidth;
+        textCanvas.Height = lines.Length * lineHeight;
 
-        for (int i = 0; i < aboveDistributedText.Length; i++)
+        for (int i = 0; i < lines.Length; i++)
         {
-            if (aboveDistributedText[i].Length == 1)
+            if (lines[i].Length == 1)
             {
                 actualLeft += spaceSize[i];
             }
@@ -925,22 +925,22 @@ internal sealed class BarcodeRenderer
             // skipped.
             for (int j = 0; j < t.GetLength(1); j++) // columns
             {
-                TextBlock textBlock = tb[i, j];
+                TextBlock textBlock = textBlocks[i, j];
 
                 if (textBlock != null)
                 {
                     textBlock.SetValue(Canvas.LeftProperty, actualLeft);
                     textBlock.SetValue(Canvas.TopProperty, actualTop);
-                    aboveZCanvas.Children.Add(textBlock);
+                    textCanvas.Children.Add(textBlock);
 
-                    actualLeft += s[i, j].Width + spaceSize[i];
+                    actualLeft += sizes[i, j].Width + spaceSize[i];
                 }
             }
             actualLeft = 0;
-            actualTop += columnHeight;
+            actualTop += lineHeight;
         }
 
-        return aboveZCanvas;
+        return textCanvas;
     }
 
     /// <summary>
