@@ -866,7 +866,6 @@ internal sealed class BarcodeRenderer
             longestLineLength = Math.Max(longestLineLength, lines[i].Length);
         }
 
-        string[,] t = new string[lines.Length, longestLineLength];
         Size[,] sizes = new Size[lines.Length, longestLineLength];
         TextBlock[,] textBlocks = new TextBlock[lines.Length, longestLineLength];
         double[] spaceSize = new double[lines.Length];
@@ -878,10 +877,8 @@ internal sealed class BarcodeRenderer
 
             for (int j = 0; j < distributedTextBlock.Count; j++)
             {
-                string letter = lines[i].Substring(j, 1);
                 Size thisSize = new Size(distributedTextBlock[j].ActualWidth, distributedTextBlock[j].ActualHeight);
                 totalWidth += thisSize.Width;
-                t[i, j] = letter;
                 sizes[i, j] = thisSize;
                 textBlocks[i, j] = distributedTextBlock[j];
             }
@@ -923,7 +920,7 @@ internal sealed class BarcodeRenderer
             }
             // This loops to the longest line's length. Short lines leave null cells, which are
             // skipped.
-            for (int j = 0; j < t.GetLength(1); j++) // columns
+            for (int j = 0; j < longestLineLength; j++) // columns
             {
                 TextBlock textBlock = textBlocks[i, j];
 
