@@ -660,7 +660,7 @@ internal sealed class BarcodeRenderer
         double hexagonWidth = UnitConverter.ToPixels(0.0346456693);
         double hexagonSideLine = UnitConverter.ToPixels(0.0401574803);
 
-        double sxoffset = hexagonWidth / 2 * Math.Sin(0.5235987755982988);
+        double sxoffset = hexagonWidth / 2 * Math.Sin(Math.PI / 6);
         double sy = hexagonSideLine - (2 * sxoffset);
 
         PathFigure pathFigure = new PathFigure();
@@ -701,7 +701,7 @@ internal sealed class BarcodeRenderer
         double hexagonWidth = UnitConverter.ToPixels(0.0346456693);
         double hexagonSideLine = UnitConverter.ToPixels(0.0401574803);
 
-        double sxoffset = hexagonWidth / 2 * Math.Sin(0.5235987755982988);
+        double sxoffset = hexagonWidth / 2 * Math.Sin(Math.PI / 6);
         double sy = hexagonSideLine - (2 * sxoffset);
 
         // The centre is offset from the bar origin by 14.5 hexagon widths across, and by 8.5 side
