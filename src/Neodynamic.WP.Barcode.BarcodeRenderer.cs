@@ -696,7 +696,7 @@ internal sealed class BarcodeRenderer
     /// The three bullseye rings share one centre and one stroke thickness, with no fill. Only their
     /// diameters differ.
     /// </summary>
-    private void DrawMaxiCodeBullsEye(ref Canvas _barcodeCanvas, Point offSet)
+    private void DrawMaxiCodeBullsEye(ref Canvas barcodeCanvas, Point offSet)
     {
         double hexagonWidth = UnitConverter.ToPixels(0.0346456693);
         double hexagonSideLine = UnitConverter.ToPixels(0.0401574803);
@@ -722,7 +722,7 @@ internal sealed class BarcodeRenderer
         element1.SetValue(Canvas.LeftProperty, bullsEyeleftOffset - element1.Width / 2);
         element1.SetValue(Canvas.TopProperty, bullsEyetopOffset - element1.Height / 2);
 
-        _barcodeCanvas.Children.Add(element1);
+        barcodeCanvas.Children.Add(element1);
 
         Ellipse element2 = new Ellipse();
         element2.Fill = null;
@@ -735,7 +735,7 @@ internal sealed class BarcodeRenderer
         element2.SetValue(Canvas.LeftProperty, bullsEyeleftOffset - element2.Width / 2);
         element2.SetValue(Canvas.TopProperty, bullsEyetopOffset - element2.Height / 2);
 
-        _barcodeCanvas.Children.Add(element2);
+        barcodeCanvas.Children.Add(element2);
 
         Ellipse element3 = new Ellipse();
         element3.Fill = null;
@@ -748,7 +748,7 @@ internal sealed class BarcodeRenderer
         element3.SetValue(Canvas.LeftProperty, bullsEyeleftOffset - element3.Width / 2);
         element3.SetValue(Canvas.TopProperty, bullsEyetopOffset - element3.Height / 2);
 
-        _barcodeCanvas.Children.Add(element3);
+        barcodeCanvas.Children.Add(element3);
     }
 
     /// <summary>
