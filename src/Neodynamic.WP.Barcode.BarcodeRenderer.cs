@@ -767,17 +767,17 @@ internal sealed class BarcodeRenderer
         TextBlock textBlock = GetTextBlock(text, fontColor, fontUnit, fontSize, fontFamily,
             fontStyle, fontWeight, fontStretch);
 
-        Canvas aboveCanvas = new Canvas();
+        Canvas textCanvas = new Canvas();
 
         // A width of 0 sizes the canvas to the text. The centring below then uses 0, giving Left
         // equal to minus half the text width. The glyph is therefore centred on the canvas's own
         // left edge, and callers add half the width back when they place it.
         if (textCanvasWidth == 0)
-            aboveCanvas.Width = textBlock.ActualWidth;
+            textCanvas.Width = textBlock.ActualWidth;
         else
-            aboveCanvas.Width = textCanvasWidth;
+            textCanvas.Width = textCanvasWidth;
 
-        aboveCanvas.Height = textBlock.ActualHeight;
+        textCanvas.Height = textBlock.ActualHeight;
 
         double left = 0;
         switch (alignment)
@@ -797,9 +797,9 @@ internal sealed class BarcodeRenderer
         }
 
         textBlock.SetValue(Canvas.LeftProperty, left);
-        aboveCanvas.Children.Add(textBlock);
+        textCanvas.Children.Add(textBlock);
 
-        return aboveCanvas;
+        return textCanvas;
     }
 
     private TextBlock GetTextBlock(bool isRightSide, Brush fontColor, FontUnit fontUnit, double fontSize, FontFamily fontFamily,
